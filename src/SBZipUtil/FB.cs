@@ -84,6 +84,7 @@ namespace A
                 iCodePage = System.Text.Encoding.Default.CodePage;
             }
 
+            System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
             System.Text.EncodingInfo[] ei = System.Text.Encoding.GetEncodings();
             foreach (System.Text.EncodingInfo e in ei)
             {

@@ -102,6 +102,7 @@ namespace A
                 iCodePage = System.Text.Encoding.Default.CodePage;
             }
 
+            System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
             System.Text.EncodingInfo[] ei = System.Text.Encoding.GetEncodings();
             foreach (System.Text.EncodingInfo e in ei)
             {
@@ -286,6 +287,7 @@ namespace A
             //出力先
             MemoryStream msOutput = new MemoryStream();
             ZipOutputStream ZipStream = new ZipOutputStream(msOutput);
+            ZipStream.IsStreamOwner = false;
 
             //圧縮率は置いて置く
             ZipStream.SetLevel(5);
