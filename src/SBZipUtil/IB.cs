@@ -104,14 +104,20 @@ namespace A
 
             System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
             System.Text.EncodingInfo[] ei = System.Text.Encoding.GetEncodings();
+            bool bCulture = false;
             foreach (System.Text.EncodingInfo e in ei)
             {
-                if (e.CodePage == 437) //dos
+                bCulture |= (e.CodePage == iCodePage);
+            }
+            //dos or windows-1252 only when the culture's code page is missing
+            foreach (System.Text.EncodingInfo e in ei)
+            {
+                if (e.CodePage == 437 && !bCulture) //dos
                 {
                     iCodePage = 437;
                     break;
                 }
-                else if (e.CodePage == 1252) //windows-1252 for Win.9x
+                else if (e.CodePage == 1252 && !bCulture) //windows-1252 for Win.9x
                 {
                     iCodePage = 1252;
                     break;
@@ -344,7 +350,7 @@ namespace A
                             {
                                 fileinfo = new FileInfo(cUse.FileName );
 
-                                strBaseName = fileinfo.Name;
+                                strBaseName = cUse.Name;
 
                                 InStream = File.OpenRead( cUse.FileName );
                                 dt = fileinfo.LastWriteTime;

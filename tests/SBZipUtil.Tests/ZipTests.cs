@@ -67,6 +67,27 @@ namespace SBZipUtil.Tests
         }
 
         [Fact]
+        public void MakeZipFile_WritesNamesInTheCultureCodePage()
+        {
+            System.Globalization.CultureInfo cBefore = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("ja-JP");
+            try
+            {
+                String strZip = Path.Combine(m_strDir, "ja.zip");
+                IB cZipper = new IB(strZip);
+                cZipper.Add(WriteFile("ja.txt", "nihongo"), "日本語.txt");
+                cZipper.MakeZipFile();
+
+                Assert.Equal(new[] { "日本語.txt" }, new FB(strZip).GetNameList(""));
+                Assert.Equal("日本語.txt", Encoding.GetEncoding(932).GetString(File.ReadAllBytes(strZip), 30, 10));
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = cBefore;
+            }
+        }
+
+        [Fact]
         public void CreateMemory_CarriesReadOnlyEntryFromAnotherZip()
         {
             IB cSource = new IB();
@@ -78,9 +99,10 @@ namespace SBZipUtil.Tests
             cCarried.MarkAsReadOnly = true;
             cZipper.Add(cCarried);
             cZipper.Add("raw.bin", Encoding.UTF8.GetBytes("raw content"));
+            cZipper.Add(WriteFile("other.txt", "stored content"), "dir/name.txt");
 
             FB cUnzipper = new FB(cZipper.CreateMemory());
-            Assert.Equal(new[] { "carried.txt", "raw.bin" }, cUnzipper.GetNameList(""));
+            Assert.Equal(new[] { "carried.txt", "raw.bin", "dir/name.txt" }, cUnzipper.GetNameList(""));
             Assert.Equal("carried content", Text(cUnzipper.UnzipMemory("carried.txt")));
             Assert.Equal("raw content", Text(cUnzipper.UnzipMemory("raw.bin")));
         }
