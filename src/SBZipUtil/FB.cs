@@ -133,7 +133,7 @@ namespace A
             }
             else
             {
-                if ((Assembly)null == m_Assembly)
+                if (null == m_Assembly)
                 {
                     m_Assembly = Assembly.GetEntryAssembly();
                 }
@@ -218,15 +218,13 @@ namespace A
                     {
                         ms = new MemoryStream();
 
-                        int iSizeSum = 0;
                         while ((iSize = ZipStream.Read(Data, 0, Data.Length)) > 0)
                         {
                             ms.Write(Data, 0, iSize);
-                            iSizeSum += iSize;
                         }
 
                         ms.Flush();
-                        long dummy = ms.Seek(0, SeekOrigin.Begin);
+                        ms.Seek(0, SeekOrigin.Begin);
                         break;
                     }
                 }

@@ -144,7 +144,7 @@ namespace A
         /// <param name="jo"></param>
         public void Add(OB jo)
         {
-            int ind = this.m_rglstFileEntry.Add(jo);
+            this.m_rglstFileEntry.Add(jo);
         }
 
 
@@ -155,7 +155,7 @@ namespace A
         /// <param name="strFile"></param>
         public void Add(String strFile)
         {
-            int ind = this.m_rglstFileEntry.Add(new OB(strFile));
+            this.m_rglstFileEntry.Add(new OB(strFile));
         }
 
         /// <summary>
@@ -166,7 +166,7 @@ namespace A
         /// <param name="strName"></param>
         public void Add(String strFile, String strName)
         {
-            int ind = this.m_rglstFileEntry.Add(new OB(strFile, strName));
+            this.m_rglstFileEntry.Add(new OB(strFile, strName));
         }
 
         /// <summary>
