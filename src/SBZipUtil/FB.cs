@@ -210,7 +210,7 @@ namespace A
 
                 ZipEntry zipEntry;
                 int iSize = 0x800; //cache 2k
-                byte[] Data = new byte[2048];
+                byte[] Data = new byte[iSize];
 
                 while ((zipEntry = ZipStream.GetNextEntry()) != null)
                 {
@@ -285,7 +285,7 @@ namespace A
                 ZipEntry zipEntry;
 
                 int iSize = 0x10000;//read per 64k
-                byte[] Data = new byte[0x10000];
+                byte[] Data = new byte[iSize];
 
                 while ((zipEntry = ZipStream.GetNextEntry()) != null)
                 {
