@@ -119,17 +119,17 @@ namespace A
 
         private Stream OpenStream()
         {
-            Stream GZipFile = null;
+            Stream InStream = null;
 
             if( null != this.m_ZipStream )
             {
-                GZipFile = new MemoryStream();
-                this.m_ZipStream.WriteTo( GZipFile );
-                GZipFile.Seek(0, SeekOrigin.Begin);
+                InStream = new MemoryStream();
+                this.m_ZipStream.WriteTo( InStream );
+                InStream.Seek(0, SeekOrigin.Begin);
             }
             else if (File.Exists(m_ZipFullPathName) == true)
             {
-                GZipFile = File.OpenRead(m_ZipFullPathName);
+                InStream = File.OpenRead(m_ZipFullPathName);
             }
             else
             {
@@ -137,9 +137,9 @@ namespace A
                 {
                     m_Assembly = Assembly.GetEntryAssembly();
                 }
-                GZipFile = m_Assembly.GetManifestResourceStream(m_ZipFullPathName);
+                InStream = m_Assembly.GetManifestResourceStream(m_ZipFullPathName);
             }
-            return GZipFile;
+            return InStream;
         }
 
                 /// <summary>

@@ -307,7 +307,7 @@ namespace A
             String strBaseName;
             Int64 stat_st_size;
             Stream InStream;
-            FileInfo fileinfo, fileinfoInfo;
+            FileInfo fileinfo;
             ZipEntry zipEntry;
 
             int iReadRets;
@@ -328,10 +328,10 @@ namespace A
                         {
                             InStream = m_cUnzipper.UnzipMemory(cUse.FileName);
 
-                            fileinfoInfo = new FileInfo(cUse.FileName);
-                            strBaseName = fileinfoInfo.Name;
+                            fileinfo = new FileInfo(cUse.FileName);
+                            strBaseName = fileinfo.Name;
 
-                            dt = fileinfoInfo.LastWriteTime;
+                            dt = fileinfo.LastWriteTime;
                             stat_st_size = InStream.Length;
                         }
                         else
